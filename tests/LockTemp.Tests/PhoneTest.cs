@@ -45,6 +45,7 @@ namespace LockTemp.Tests
 
         public void Dispose()
         {
+            for (int i = 0; i < 100 && App.isUpdating(); i++) Thread.Sleep(100); // the next test's app would not update
             Console.SetOut(m_console);
             m_weather.Dispose();
         }
