@@ -38,7 +38,7 @@ namespace Microsoft.Phone.Controls
     public class PhoneApplicationFrame : ContentControl
     {
         internal static PhoneApplicationFrame s_root;
-        private readonly List<PhoneApplicationPage> m_backStack = new List<PhoneApplicationPage>();
+        private readonly Stack<PhoneApplicationPage> m_backStack = new Stack<PhoneApplicationPage>();
         private readonly NavigationService m_service;
 
         public PhoneApplicationFrame()
@@ -66,24 +66,20 @@ namespace Microsoft.Phone.Controls
             }
             page.m_source = source;
             PhoneApplicationPage old = Content as PhoneApplicationPage;
-            if (old != null) m_backStack.Add(old);
+            if (old != null) m_backStack.Push(old);
             Show(old, page, NavigationMode.New);
             return true;
         }
 
         public void GoBack()
         {
-            PhoneApplicationPage page = m_backStack[m_backStack.Count - 1];
-            m_backStack.RemoveAt(m_backStack.Count - 1);
-            Show(Content as PhoneApplicationPage, page, NavigationMode.Back);
+            Show(Content as PhoneApplicationPage, m_backStack.Pop(), NavigationMode.Back);
         }
 
         public JournalEntry RemoveBackEntry()
         {
             if (m_backStack.Count == 0) return null;
-            PhoneApplicationPage page = m_backStack[m_backStack.Count - 1];
-            m_backStack.RemoveAt(m_backStack.Count - 1);
-            return new JournalEntry(page.m_source);
+            return new JournalEntry(m_backStack.Pop().m_source);
         }
 
         private void Show(PhoneApplicationPage old, PhoneApplicationPage page, NavigationMode mode)

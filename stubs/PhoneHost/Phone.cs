@@ -55,8 +55,6 @@ namespace PhoneHost
 
         public override void Post(SendOrPostCallback d, object state) { m_queue.Add(new KeyValuePair<SendOrPostCallback, object>(d, state)); }
 
-        public override void Send(SendOrPostCallback d, object state) { Wait(() => { d(state); return null; }); }
-
         public override SynchronizationContext CreateCopy() { return this; }
 
         public void Start() { Wait(StartApp); }

@@ -56,14 +56,19 @@ namespace LockTemp.Tests
         protected void Start(double manualLat = double.NaN)
         {
             if (!double.IsNaN(manualLat))
-            {
-                SharedPreferences prefs = new SharedPreferences();
-                prefs.PREFKEY_USE_MANUAL_LOCATION = true;
-                prefs.PREFKEY_MANUAL_LOCATION_LAT = manualLat;
-                prefs.PREFKEY_MANUAL_LOCATION_LON = 5;
-            }
+                Manual(manualLat);
             m_phone = new Phone();
             m_phone.Start();
+        }
+
+        /** the place a user picked on the map: (lat, 5). */
+        protected static SharedPreferences Manual(double lat)
+        {
+            SharedPreferences prefs = new SharedPreferences();
+            prefs.PREFKEY_USE_MANUAL_LOCATION = true;
+            prefs.PREFKEY_MANUAL_LOCATION_LAT = lat;
+            prefs.PREFKEY_MANUAL_LOCATION_LON = 5;
+            return prefs;
         }
 
         /** commands a second apart where MainPage would ignore a quicker one. */

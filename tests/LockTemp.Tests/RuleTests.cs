@@ -21,14 +21,6 @@ namespace LockTemp.Tests
             return updater.LatestResult;
         }
 
-        private static SharedPreferences Manual(double lat)
-        {
-            SharedPreferences prefs = new SharedPreferences();
-            prefs.PREFKEY_USE_MANUAL_LOCATION = true;
-            prefs.PREFKEY_MANUAL_LOCATION_LAT = lat;
-            return prefs;
-        }
-
         [Fact]
         public void TheCountIsClampedToOneToNinetyNineAndFahrenheitIsConverted()
         {
