@@ -1,6 +1,7 @@
 namespace LockTemp
 {
   using System.Collections.Generic;
+  using System.Collections.ObjectModel;
   using System.Windows.Controls;
   using System.Windows.Input;
   using System.Windows;
@@ -21,7 +22,7 @@ namespace LockTemp
     public event SelectionChangedEventHandler SelectionChanged;
 
 
-    List<DataItem> m_dataItems = new List<DataItem>();
+    ObservableCollection<DataItem> m_dataItems = new ObservableCollection<DataItem>();
     string m_selectKeyOnInit = "";
 
     public ListPickerItem()

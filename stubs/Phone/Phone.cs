@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.IO.IsolatedStorage;
 using System.Linq;
 using System.Threading.Tasks;
@@ -121,8 +122,21 @@ namespace Microsoft.Phone.Controls
     public class ListPicker : Control
     {
         private object m_selectedItem;
+        private IEnumerable m_itemsSource;
 
-        public IEnumerable ItemsSource { get; set; }
+        /** as an items control: the items are read when the source is set, and again only when it notifies a change. */
+        public IEnumerable ItemsSource
+        {
+            get { return m_itemsSource; }
+            set
+            {
+                m_itemsSource = value;
+                Items = value.Cast<object>().ToList();
+                INotifyCollectionChanged notifying = value as INotifyCollectionChanged;
+                if (notifying != null) notifying.CollectionChanged += (sender, e) => Items = m_itemsSource.Cast<object>().ToList();
+            }
+        }
+        internal List<object> Items { get; private set; } = new List<object>();
         public event SelectionChangedEventHandler SelectionChanged;
         internal bool IsOpen { get; set; }
 
@@ -131,6 +145,7 @@ namespace Microsoft.Phone.Controls
             get { return m_selectedItem; }
             set
             {
+                if (value != null && !Items.Contains(value)) throw new InvalidOperationException("The selected item is not one of the picker's items.");
                 object old = m_selectedItem;
                 m_selectedItem = value;
                 if (!Equals(old, value) && SelectionChanged != null)

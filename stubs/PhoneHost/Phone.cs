@@ -188,7 +188,7 @@ namespace PhoneHost
             if (button != null) return button.Content + (button.IsEnabled ? "" : " (disabled)") + Colour(button.Foreground);
             ListPicker picker = element as ListPicker;
             if (picker != null)
-                return picker.SelectedItem + (picker.IsOpen ? " [open: " + string.Join(" | ", picker.ItemsSource.Cast<object>()) + "]" : "");
+                return picker.SelectedItem + (picker.IsOpen ? " [open: " + string.Join(" | ", picker.Items) + "]" : "");
             Map map = element as Map;
             if (map != null)
                 return string.Format(CultureInfo.InvariantCulture, "centre {0}, {1} zoom {2}", map.Center.Latitude, map.Center.Longitude, map.ZoomLevel)
@@ -227,7 +227,7 @@ namespace PhoneHost
         private static void Choose(string label)
         {
             ListPicker picker = Visible(Page).OfType<ListPicker>().FirstOrDefault(p => p.IsOpen);
-            object item = picker == null ? null : picker.ItemsSource.Cast<object>().FirstOrDefault(i => i.ToString() == label);
+            object item = picker == null ? null : picker.Items.FirstOrDefault(i => i.ToString() == label);
             if (item == null)
             {
                 Say(picker == null ? "no list is open" : "no choice " + label);

@@ -17,6 +17,8 @@ namespace LockTemp.Tests
         {
             Start();
             Assert.Contains("== MainPage\nPivot m_pivot: settings\nListPicker m_picker: disabled\n", Output.Replace("\r", ""));
+            Do("tap m_locationPickerItem");
+            Assert.Contains("ListPicker m_picker: disabled [open: disabled | use my location | choose on a map]", Do("show"));
         }
 
         [Fact]
