@@ -89,11 +89,11 @@ namespace LockTemp
         private static void GetCurrentVersionInParts(out int major, out int minor, out int build)
         {
             Assembly assemblyInfo = Assembly.GetExecutingAssembly();
-            string stringList = assemblyInfo.FullName;
-            string[] tabDelimitedStrings = stringList.Split(',');
-            string versionString = tabDelimitedStrings[1];
-            string dontCare = versionString.Split('=')[1];
-            string[] dotDelimitedStrings = dontCare.Split('.');
+            string fullName = assemblyInfo.FullName;
+            string[] commaDelimitedStrings = fullName.Split(',');
+            string versionString = commaDelimitedStrings[1];
+            string versionNumber = versionString.Split('=')[1];
+            string[] dotDelimitedStrings = versionNumber.Split('.');
             major = Int32.Parse(dotDelimitedStrings[0]);
             minor = Int32.Parse(dotDelimitedStrings[1]);
             build = Int32.Parse(dotDelimitedStrings[2]);

@@ -293,12 +293,12 @@ namespace LockTemp
 				m_setupLockScreenButton.IsEnabled = m_prefs.LocationEnabled;
 
 				{ // BEGIN dependent
-					Visibility location_visiblity = (m_prefs.LocationEnabled ? Visibility.Visible : Visibility.Collapsed);
+					Visibility locationVisibility = (m_prefs.LocationEnabled ? Visibility.Visible : Visibility.Collapsed);
 
-					m_explanationText.Visibility = location_visiblity;
-					m_toastErrorsSwitchTitleText.Visibility = location_visiblity;
-					m_toastErrorsSwitch.Visibility = location_visiblity;
-					m_toastErrorsBlurbText.Visibility = location_visiblity;
+					m_explanationText.Visibility = locationVisibility;
+					m_toastErrorsSwitchTitleText.Visibility = locationVisibility;
+					m_toastErrorsSwitch.Visibility = locationVisibility;
+					m_toastErrorsBlurbText.Visibility = locationVisibility;
 				} // END dependent
 
 				m_whenStopIgnoringLocationPickerSelectionChange = Environment.TickCount + 1000;

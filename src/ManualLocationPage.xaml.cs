@@ -53,8 +53,8 @@ namespace LockTemp
                 //-------------
                 // manage appbar menu
                 //-------------
-                bool aboutToShow = false;
-                m_barEx.updateOnlyIfNecessary(aboutToShow);
+                bool appIsRunningInDebugMode = false;
+                m_barEx.updateOnlyIfNecessary(appIsRunningInDebugMode);
             } // end if
         } // end OnPrepareOptionsMenu
 

@@ -10,7 +10,7 @@ namespace LockTemp
 
 		private static LocalizedStrings m_localizedresources = new LocalizedStrings(); 
 
-		public LocalizedStrings strang 
+		public LocalizedStrings strings 
 		{
 		    get { return m_localizedresources; }
 		}
