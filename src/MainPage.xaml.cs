@@ -95,16 +95,12 @@ namespace LockTemp
 
 		private void OnCommandPurchase(object sender, EventArgs e)
 		{
-			Microsoft.Phone.Tasks.MarketplaceDetailTask marketPlaceDetailTask = new Microsoft.Phone.Tasks.MarketplaceDetailTask();
-
-			marketPlaceDetailTask.Show();
+			new Microsoft.Phone.Tasks.MarketplaceDetailTask().Show();
 		}
 
 		private void OnCommandAbout(object sender, EventArgs e)
 		{
-			Uri uri = new Uri(R.page.about, UriKind.Relative);
-
-			NavigationService.Navigate(uri);
+			NavigationService.Navigate(new Uri(R.page.about, UriKind.Relative));
 		}
 
 		private void OnCommandCueBrain(object sender, EventArgs e)
@@ -227,7 +223,7 @@ namespace LockTemp
 			{
 				bool initiateSetupLockScreen = false;
 
-				switch ((string)m_locationPickerItem.SelectedItemKey)
+				switch (m_locationPickerItem.SelectedItemKey)
 				{
 					case "LOCATION_DISABLED":
 						m_prefs.PREFKEY_USE_MY_LOCATION = false;
@@ -242,8 +238,7 @@ namespace LockTemp
 						break;
 
 					case "LOCATION_MANUAL":
-						Uri uri = new Uri("/ManualLocationPage.xaml", UriKind.Relative);
-						NavigationService.Navigate(uri);
+						NavigationService.Navigate(new Uri(R.page.manual_location, UriKind.Relative));
 						break;
 				}
 
@@ -275,7 +270,7 @@ namespace LockTemp
 		{
 			m_pivot.SelectedIndex = PIVOT_DATA;
 
-			TileUpdater.Result refreshResult = await UpdateAgentAndTile();
+			await UpdateAgentAndTile();
 		}
 
 		private void SetupLocationPickerItem()
@@ -320,7 +315,7 @@ namespace LockTemp
 					if (locationSelected)
 					{
 						if (m_pivot.Items.Count == 1)
-							m_pivot.Items.Insert(0, m_dataPivot);
+							m_pivot.Items.Insert(PIVOT_DATA, m_dataPivot);
 					}
 					else
 					{
@@ -387,9 +382,7 @@ namespace LockTemp
 
 		private void OnClickWhyButton(object sender, RoutedEventArgs e)
 		{
-			string msgstr = AppResources.IDST_NUMBER_EXPLANATION;
-
-			MessageBox.Show(msgstr);	
+			MessageBox.Show(AppResources.IDST_NUMBER_EXPLANATION);
 		}
 
 		private void OnClickSetupLockScreenButton(object sender, RoutedEventArgs e)

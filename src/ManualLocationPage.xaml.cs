@@ -91,7 +91,7 @@ namespace LockTemp
             // current location
             //------
             m_geoWatcher = new GeoCoordinateWatcher(GeoPositionAccuracy.High);
-            m_geoWatcher.PositionChanged += new System.EventHandler<GeoPositionChangedEventArgs<GeoCoordinate>>(OnPositionChanged);
+            m_geoWatcher.PositionChanged += OnPositionChanged;
             m_geoWatcher.Start();
             UpdateEnabling();
         }

@@ -29,10 +29,10 @@ namespace LockTemp
     {
       InitializeComponent();
 
-      this.Tap += new System.EventHandler<GestureEventArgs>(onTap);
+      this.Tap += onTap;
 
       m_picker.ItemsSource = m_dataItems;
-      m_picker.SelectionChanged += new SelectionChangedEventHandler(onPickerSelectionChanged);
+      m_picker.SelectionChanged += onPickerSelectionChanged;
     }
 
     void onTap(object sender, GestureEventArgs e)
