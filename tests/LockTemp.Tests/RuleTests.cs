@@ -11,7 +11,7 @@ using Xunit;
 
 namespace LockTemp.Tests
 {
-    /** the rules the jobs rest on. */
+    /** the rules the app's behaviour rests on. */
     public class RuleTests : PhoneTest
     {
         private static TileUpdater.Result Update(SharedPreferences prefs)

@@ -7,8 +7,8 @@ using Xunit;
 
 namespace LockTemp.Tests
 {
-    /** one test a job, driven through the stand-in phone as a user drives the app. */
-    public class JobTests : PhoneTest
+    /** each thing the app does, driven through the stand-in phone as a user drives the app. */
+    public class AppTests : PhoneTest
     {
         private const string AGENT = "LiveTileScheduledTaskAgent";
 
