@@ -1,6 +1,5 @@
 namespace LockTemp
 {
-  using System.Collections.Generic;
   using System.Collections.ObjectModel;
   using System.Windows.Controls;
   using System.Windows.Input;
